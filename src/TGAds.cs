@@ -65,7 +65,7 @@ public class TGAds : MonoBehaviour
 		
 		// The house banner is prepared only for noOffer builds without the removal purchase; other
 		// paths leave showOptions null.
-		if(TGBuildConfig.BUILD_TYPE == TGBuildConfig.BuildType.noOffer && PlayerPrefs.GetInt ("PURCHASED_REMOVE_ADS") == 0)
+		if(TGBuildConfig.BUILD_TYPE == TGBuildType.Free && PlayerPrefs.GetInt ("PURCHASED_REMOVE_ADS") == 0)
 		{
 			showOptions = new HZBannerShowOptions();
 			showOptions.Position = "top";
@@ -168,13 +168,13 @@ public class TGAds : MonoBehaviour
 
 	private void FetchHZInterstitialAd()
 	{
-		if(TGBuildConfig.BUILD_TYPE == TGBuildConfig.BuildType.noOffer)
+		if(TGBuildConfig.BUILD_TYPE == TGBuildType.Free)
 			HZInterstitialAd.Fetch();
 	}
 
 	private void FetchHZIncentivizedAd()
 	{
-		if(TGBuildConfig.BUILD_TYPE == TGBuildConfig.BuildType.noOffer)
+		if(TGBuildConfig.BUILD_TYPE == TGBuildType.Free)
 			HZIncentivizedAd.Fetch();
 	}
 
@@ -186,7 +186,7 @@ public class TGAds : MonoBehaviour
 
 	public void ShowBanner()
 	{
-		if(TGBuildConfig.BUILD_TYPE == TGBuildConfig.BuildType.noOffer &&
+		if(TGBuildConfig.BUILD_TYPE == TGBuildType.Free &&
 		   PlayerPrefs.GetInt( "PURCHASED_REMOVE_ADS" ) == 0 && CheckAdsTimeout() && !TGTools.RecordGameplay.IsRecording())
 		{
 			if(!networkBanner)
@@ -214,7 +214,7 @@ public class TGAds : MonoBehaviour
 		if(TGTools.Social.spendProbability)
 			return false;
 
-		if(TGBuildConfig.BUILD_TYPE == TGBuildConfig.BuildType.noOffer &&
+		if(TGBuildConfig.BUILD_TYPE == TGBuildType.Free &&
 		   PlayerPrefs.GetInt( "PURCHASED_REMOVE_ADS" ) == 0 && CheckAdsTimeout() && !TGTools.RecordGameplay.IsRecording())
 		{
 			bool _available = HZInterstitialAd.IsAvailable();

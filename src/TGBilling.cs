@@ -89,7 +89,7 @@ public class TGBilling : MonoBehaviour
 
 			for (int i = 0; i < TGInApps.INAPPS.Length; i++)
 			{
-				if (TGInApps.INAPPS[i].purchaseType == TGPurchaseType.CONSUMABLE)
+				if (TGInApps.INAPPS[i].purchaseType == TGPurchaseType.Consumable)
 				{
 					// always ADD because the user can bye many times the same CONSUMABLE
 					float amount = GetCurrencyAmount(TGInApps.INAPPS[i].currencyName) + TGInApps.INAPPS[i].currencyStartAmount;
@@ -259,7 +259,7 @@ public class TGBilling : MonoBehaviour
 	/// <param name="inapp">Inapp.</param>
 	void CallOnPurchasedInApp(TGInAppPurchase inapp)
 	{
-		if (inapp.purchaseType == TGPurchaseType.CONSUMABLE)
+		if (inapp.purchaseType == TGPurchaseType.Consumable)
 		{
 			AddCurrencyAmount(inapp.currencyName, inapp.currencyPurchaseAmount);
 			// Consumables never stay purchased, so they can be bought again.
@@ -380,9 +380,9 @@ public class TGBilling : MonoBehaviour
 							TGInApps.INAPPS[j].packItemsPriceText = FormatCurrency(TGInApps.INAPPS[j].packItemsPrice, isoCurrencySymbol);
 
 							// The discount is recomputed as each item is added, so it ends
-							// relative to the last item only. For a last item at 2.00 with a 3.00
-							// sum, the discount is 1 - 2/3 = 33%.
-							TGInApps.INAPPS[j].packDiscount = (TGInApps.INAPPS[i].price > 0) ? 1 - (TGInApps.INAPPS[i].price / TGInApps.INAPPS[j].packItemsPrice) : 0f;
+							// relative to the full sum. For a pack at 2.00 with a 3.00 sum, the
+							// discount is 1 - 2/3 = 33%.
+							TGInApps.INAPPS[j].packDiscount = (TGInApps.INAPPS[j].price > 0) ? 1 - (TGInApps.INAPPS[j].price / TGInApps.INAPPS[j].packItemsPrice) : 0f;
 							// P0 gives a whole percentage. Spaces are removed because some
 							// cultures put one before the % sign.
 							TGInApps.INAPPS[j].packDiscountText = TGInApps.INAPPS[j].packDiscount.ToString("P0").Replace(" ", string.Empty);
@@ -637,7 +637,7 @@ public class TGBilling : MonoBehaviour
 				}
 
 				// Consumables never persist a purchased flag.
-				if (TGInApps.INAPPS[i].purchaseType != TGPurchaseType.CONSUMABLE)
+				if (TGInApps.INAPPS[i].purchaseType != TGPurchaseType.Consumable)
 				{
 					PlayerPrefs.SetInt("INAPP_PURCHASED_" + TGInApps.INAPPS[i].bundle, TGInApps.INAPPS[i].purchased ? 1 : 0);
 				}

@@ -1,11 +1,11 @@
 public enum TGPlatformTarget {
-	iOS,
-	MacOSX,
-	Android,
-	Windows,
-	WebGL,
-	AmazonAndroid,
-	BlackberryWorld
+	Apple_iOS,
+	Apple_MacOSX,
+	Android_GooglePlay,
+	Windows_Store,
+	HTML5_WebGL,
+	Android_Amazon,
+	Android_BlackBerry
 }
 
 public enum TGAndroidTexture {

@@ -37,3 +37,13 @@ public class TGInAppPurchase
 	/// </summary>
 	public string						screenShotPath = UnityEngine.Application.dataPath + "/Plugins/_ProjectConfig_/INAPPS_CSV/menu_screenshot.png";// in-apps screenshot para o menu, faça a lista de forma que cada in-app aponte para uma imagem diferente.
 }
+
+public enum TGPurchaseType {
+	Consumable,
+	NonConsumable,
+	Subscription
+}
+
+public enum TGInAppsCurrencyName {
+	FUEL
+}

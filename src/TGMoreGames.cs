@@ -137,7 +137,7 @@ public class TGMoreGames : MonoBehaviour
 			// served.
 			File.WriteAllBytes(dataPath + "/" + name, www.texture.EncodeToJPG(85));
 
-			if (name.ToLower().Contains("loading"))
+			if (name.ToLower().Contains("banner"))
 			{
 				TGTools.Ads.LoadAdFromSavedJPG();	
 			}

@@ -1,0 +1,120 @@
+// The host: starts the player on scene 0 and takes commands from standard input, one a line:
+// click NAME, key NAME, wait SECONDS, show. Settings: PERSISTENT_DATA_PATH (the player's files),
+// WWW_ROOT (the folder that answers web requests; stubs/moregames unless set, empty for none).
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class Program
+{
+	public static int Main(string[] args)
+	{
+		string persistent = Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH");
+		if (string.IsNullOrEmpty(persistent))
+			persistent = Path.Combine(Path.GetTempPath(), "tgtools-example");
+		if (Environment.GetEnvironmentVariable("WWW_ROOT") == null)
+			Environment.SetEnvironmentVariable("WWW_ROOT", Path.Combine(Scenes.Root, "stubs", "moregames"));
+		Scenes.Setup(persistent);
+		Engine.LoadScene(0);
+		for (string line; (line = Console.ReadLine()) != null; )
+		{
+			if (line.Trim().Length > 0 && !line.StartsWith("#"))
+				Command(line.Trim());
+		}
+		PlayerPrefs.Save();
+		return 0;
+	}
+
+	public static void Command(string line)
+	{
+		Console.WriteLine("> " + line);
+		string[] words = line.Split(new[] { ' ' }, 2);
+		string argument = words.Length > 1 ? words[1].Trim() : string.Empty;
+		KeyCode key;
+		float seconds;
+		if (words[0] == "click")
+			Click(argument);
+		else if (words[0] == "key" && Enum.TryParse(argument, true, out key))
+		{
+			Engine.Press(key);
+			Engine.Frame();
+		}
+		else if (words[0] == "wait" && float.TryParse(argument, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
+			Engine.Run(seconds);
+		else if (words[0] == "show")
+			Show();
+		else
+			Console.WriteLine("Unknown command: " + line + " (click NAME, key NAME, wait SECONDS, show)");
+	}
+
+	/// <summary>Clicks the active button on the object NAME.</summary>
+	public static bool Click(string name)
+	{
+		Button button = Find(name);
+		if (button == null || !button.interactable)
+		{
+			Console.WriteLine("No active button named " + name);
+			return false;
+		}
+		Engine.Guard(button.onClick.Invoke);
+		return true;
+	}
+
+	public static Button Find(string name)
+	{
+		return Engine.RootObjects().Select(root => Find(root.transform, name)).FirstOrDefault(b => b != null);
+	}
+
+	static Button Find(Transform node, string name)
+	{
+		if (!node.gameObject.activeSelf)
+			return null;
+		Button button = node.GetComponent<Button>();
+		if (node.name == name && button != null && button.enabled)
+			return button;
+		for (int i = 0; i < node.childCount; i++)
+		{
+			button = Find(node.GetChild(i), name);
+			if (button != null)
+				return button;
+		}
+		return null;
+	}
+
+	/// <summary>Prints the active objects, indented, with their texts.</summary>
+	public static void Show()
+	{
+		foreach (GameObject root in Engine.RootObjects())
+			Show(root.transform, 0);
+	}
+
+	static void Show(Transform node, int depth)
+	{
+		if (!node.gameObject.activeSelf)
+			return;
+		string line = new string(' ', depth * 2) + node.name;
+		Text text = node.GetComponent<Text>();
+		UIBitmapFont font = node.GetComponent<UIBitmapFont>();
+		Image image = node.GetComponent<Image>();
+		Button button = node.GetComponent<Button>();
+		RectTransform rect = node as RectTransform;
+		if (text != null)
+			line += " \"" + text.text.Replace("\n", "\\n") + "\"";
+		if (font != null)
+			line += " \"" + font.text.Replace("\n", "\\n") + "\"";
+		if (image != null && image.fillAmount < 1)
+			line += " fill " + image.fillAmount.ToString("0.##", CultureInfo.InvariantCulture);
+		if (button != null)
+			line += button.interactable ? " [button]" : " [button, not interactable]";
+		if (rect != null && (rect.offsetMax.x != 0 || rect.offsetMax.y != 0))
+			line += " offsetMax " + rect.offsetMax;
+		Console.WriteLine(line);
+		if (font != null)
+			return;
+		for (int i = 0; i < node.childCount; i++)
+			Show(node.GetChild(i), depth + 1);
+	}
+}
