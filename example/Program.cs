@@ -107,6 +107,8 @@ public static class Program
 			line += " \"" + font.text.Replace("\n", "\\n") + "\"";
 		if (image != null && image.fillAmount < 1)
 			line += " fill " + image.fillAmount.ToString("0.##", CultureInfo.InvariantCulture);
+		if (image != null && image.sprite != null && image.sprite.texture.name != "Placeholder")
+			line += " image " + image.sprite.texture.width + "x" + image.sprite.texture.height;
 		if (button != null)
 			line += button.interactable ? " [button]" : " [button, not interactable]";
 		if (rect != null && (rect.offsetMax.x != 0 || rect.offsetMax.y != 0))

@@ -203,7 +203,7 @@ public static class Scenes
 
 	static Sprite Blank(int width, int height)
 	{
-		return Sprite.Create(new Texture2D(width, height), new Rect(0, 0, width, height), new Vector2(0.5f, 0.5f));
+		return Sprite.Create(new Texture2D(width, height) { name = "Placeholder" }, new Rect(0, 0, width, height), new Vector2(0.5f, 0.5f));
 	}
 
 	static GameObject Node(string name, GameObject parent, bool active = true)

@@ -33,7 +33,7 @@ public class TGMoreGames : MonoBehaviour
 		dataPath = Application.persistentDataPath;
         platformURL = TGBuildConfig.BUILD_PLATFORM.ToString().ToLower() + "/";
 
-        moreGamesShowing = false;
+        moreGamesShowing = true;
 		
 		UpdateImages();
 

@@ -45,7 +45,11 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			foreach (GameObject go in objects.ToList())
+			{
 				go.destroyed = true;
+				foreach (Component c in go.components)
+					c.destroyed = true;
+			}
 			components.Clear(); objects.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear();
 			scheduled.Clear(); builds.Clear(); scenes.Clear(); resources.Clear(); keys.Clear();
 			loading = null; pendingScene = -1; activeScene = default(Scene); frame = 0; errorCount = 0;
@@ -96,14 +100,18 @@ namespace UnityEngine
 		{
 			frame++;
 			Time.Advance(FrameStep);
+			if (loading != null && loading.isDone)
+			{
+				int index = loading.scene;
+				loading = null;
+				SwitchScene(index);
+			}
 			if (loading != null)
 			{
 				if (loading.progress >= 0.9f)
 				{
 					loading.progress = 1;
 					loading.isDone = true;
-					pendingScene = loading.scene;
-					loading = null;
 				}
 				else
 				{
@@ -465,7 +473,7 @@ namespace UnityEngine.SceneManagement
 			return LoadSceneAsync(index);
 		}
 
-		/// <summary>Progress rises over a few frames; the scene changes at the end of the frame it is done.</summary>
+		/// <summary>Progress rises over a few frames; the scene changes as the frame after it is done begins.</summary>
 		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
 		{
 			if (sceneBuildIndex < 0 || sceneBuildIndex >= Engine.SceneCount)

@@ -1,0 +1,79 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Plays the example's build on a fresh device, as the example host does.</summary>
+static class Game
+{
+	static readonly string[] settings = { "HEYZAP_FILL", "HEYZAP_VIDEO", "NOODLE_PERMISSION", "PLAYGAMES_SIGN_IN", "PLAYGAMES_SPEND_PROBABILITY" };
+
+	public static StringWriter Log;
+	public static string Dir;
+
+	/// <summary>A first start on a new device with settings ("NAME=value"), run for some seconds.</summary>
+	public static void Start(float seconds = 1, params string[] with)
+	{
+		Dir = Path.Combine(Path.GetTempPath(), "tgtools-tests", Guid.NewGuid().ToString("N"));
+		foreach (string name in settings)
+			Environment.SetEnvironmentVariable(name, null);
+		Environment.SetEnvironmentVariable("WWW_ROOT", Path.Combine(Scenes.Root, "stubs", "moregames"));
+		foreach (string setting in with)
+			Environment.SetEnvironmentVariable(setting.Split('=')[0], setting.Split('=')[1]);
+		typeof(TGBuildConfig).TypeInitializer.Invoke(null, null);
+		TGBuildConfig.SPLIT_ANDROID_BINARY = false;
+		TGBuildConfig.BUILD_TYPE = TGBuildType.Free;
+		Restart(seconds);
+	}
+
+	/// <summary>The player starts again on the same device.</summary>
+	public static void Restart(float seconds = 1)
+	{
+		foreach (Type type in new[] { typeof(TGInApps), typeof(TGTools), typeof(TGLoadingScene), typeof(TGMoreGames) })
+			type.TypeInitializer.Invoke(null, null);
+		Console.SetOut(Log = new StringWriter());
+		Scenes.Setup(Dir);
+		Engine.LoadScene(0);
+		Engine.Run(seconds);
+	}
+
+	public static void Click(string name) { Assert.True(Program.Click(name), "no active button " + name); }
+
+	/// <summary>The active object NAME, or null.</summary>
+	public static GameObject Node(string name)
+	{
+		return Engine.RootObjects().Select(root => Find(root.transform, name)).FirstOrDefault(found => found != null);
+	}
+
+	static GameObject Find(Transform node, string name)
+	{
+		if (!node.gameObject.activeSelf)
+			return null;
+		if (node.name == name)
+			return node.gameObject;
+		for (int i = 0; i < node.childCount; i++)
+		{
+			GameObject found = Find(node.GetChild(i), name);
+			if (found != null)
+				return found;
+		}
+		return null;
+	}
+
+	public static bool Shown(string name) { return Node(name) != null; }
+
+	/// <summary>The text of the active object NAME (Text or UIBitmapFont).</summary>
+	public static string Text(string name)
+	{
+		GameObject node = Node(name);
+		return node.GetComponent<Text>() != null ? node.GetComponent<Text>().text : node.GetComponent<UIBitmapFont>().text;
+	}
+
+	public static bool Logged(string line) { return Log.ToString().Contains(line); }
+
+	public static TGInAppPurchase InApp(string bundle) { return TGInApps.INAPPS.First(i => i.bundle == bundle); }
+}
