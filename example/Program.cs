@@ -87,6 +87,7 @@ public static class Program
 	/// <summary>Prints the active objects, indented, with their texts.</summary>
 	public static void Show()
 	{
+		Console.WriteLine("[timeScale " + Time.timeScale + (AudioListener.pause ? ", audio paused]" : "]"));
 		foreach (GameObject root in Engine.RootObjects())
 			Show(root.transform, 0);
 	}
