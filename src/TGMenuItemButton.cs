@@ -23,9 +23,8 @@ public class TGMenuItemButton : MonoBehaviour
 
 		set
 		{
-			SetSelected(value);
-			// SetSelected already assigns _selected; this line repeats it after the side effects
-			// have run.
+			// Only marks the default selection, so the saved one is not overwritten before
+			// CheckSelected restores it.
 			_selected = value;
 		}
 	}

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -11,6 +12,8 @@ using Xunit;
 static class Game
 {
 	static readonly string[] settings = { "HEYZAP_FILL", "HEYZAP_VIDEO", "NOODLE_PERMISSION", "PLAYGAMES_SIGN_IN", "PLAYGAMES_SPEND_PROBABILITY" };
+
+	static readonly TGInAppPurchase[] catalogue = TGInApps.INAPPS.Select(Copy).ToArray();
 
 	public static StringWriter Log;
 	public static string Dir;
@@ -24,7 +27,6 @@ static class Game
 		Environment.SetEnvironmentVariable("WWW_ROOT", Path.Combine(Scenes.Root, "stubs", "moregames"));
 		foreach (string setting in with)
 			Environment.SetEnvironmentVariable(setting.Split('=')[0], setting.Split('=')[1]);
-		typeof(TGBuildConfig).TypeInitializer.Invoke(null, null);
 		TGBuildConfig.SPLIT_ANDROID_BINARY = false;
 		TGBuildConfig.BUILD_TYPE = TGBuildType.Free;
 		Restart(seconds);
@@ -33,20 +35,39 @@ static class Game
 	/// <summary>The player starts again on the same device.</summary>
 	public static void Restart(float seconds = 1)
 	{
-		foreach (Type type in new[] { typeof(TGInApps), typeof(TGTools), typeof(TGLoadingScene), typeof(TGMoreGames) })
-			type.TypeInitializer.Invoke(null, null);
+		TGInApps.INAPPS = catalogue.Select(Copy).ToArray();
+		TGLoadingScene.nextSceneName = string.Empty;
+		TGLoadingScene.showFeaturedGame = false;
+		Set(typeof(TGTools), "oldTimeScale", 1f);
+		Set(typeof(TGMoreGames), "moreGamesCanvas", null);
+		Set(typeof(TGMoreGames), "moreGamesShowing", false);
 		Console.SetOut(Log = new StringWriter());
 		Scenes.Setup(Dir);
 		Engine.LoadScene(0);
 		Engine.Run(seconds);
 	}
 
+	static TGInAppPurchase Copy(TGInAppPurchase inapp)
+	{
+		return (TGInAppPurchase)typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(inapp, null);
+	}
+
+	/// <summary>Statics hold over between starts of the same process; a new start of the player has them fresh.</summary>
+	static void Set(Type type, string field, object value)
+	{
+		type.GetField(field, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, value);
+	}
+
 	public static void Click(string name) { Assert.True(Program.Click(name), "no active button " + name); }
 
-	/// <summary>The active object NAME, or null.</summary>
-	public static GameObject Node(string name)
+	/// <summary>The active object NAME (or PARENT/NAME), or null.</summary>
+	public static GameObject Node(string path)
 	{
-		return Engine.RootObjects().Select(root => Find(root.transform, name)).FirstOrDefault(found => found != null);
+		string[] names = path.Split('/');
+		GameObject found = Engine.RootObjects().Select(root => Find(root.transform, names[0])).FirstOrDefault(node => node != null);
+		foreach (string name in names.Skip(1))
+			found = found == null ? null : Find(found.transform, name);
+		return found;
 	}
 
 	static GameObject Find(Transform node, string name)
