@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: textures (decoded with StbImageSharp, encoded with
 // StbImageWriteSharp), sprites and WWW downloads. A setting, the WWW_ROOT environment variable,
-// maps http://host/path onto the files under that folder; without it requests really go out.
+// maps http://host/path onto the files under that folder (a missing file answers 404, an
+// unreadable one its error); without it requests really go out.
 using System;
 using System.IO;
 using System.Net.Http;
@@ -116,11 +117,14 @@ namespace UnityEngine
 				return;
 			}
 			string path = new Uri(url).AbsolutePath.TrimStart('/');
-			string file = Path.Combine(root, path);
-			if (File.Exists(file))
-				data = File.ReadAllBytes(file);
-			else
-				failure = "404 Not Found";
+			try
+			{
+				data = File.ReadAllBytes(Path.Combine(root, path));
+			}
+			catch (Exception e)
+			{
+				failure = e is FileNotFoundException || e is DirectoryNotFoundException ? "404 Not Found" : e.Message;
+			}
 		}
 
 		public string url { get; private set; }
