@@ -34,7 +34,8 @@ namespace UnityEngine
 		internal AndroidJavaObject(string className, string call, object[] args)
 		{
 			this.className = className;
-			Print(call, args);
+			if (call != null)
+				Print(call, args);
 		}
 
 		protected void Print(string method, object[] args)
@@ -45,7 +46,7 @@ namespace UnityEngine
 		protected static T Result<T>(string className, string method)
 		{
 			if (typeof(T) == typeof(AndroidJavaObject))
-				return (T)(object)new AndroidJavaObject(className + "." + method, "result", new object[0]);
+				return (T)(object)new AndroidJavaObject(className + "." + method, null, null);
 			return default(T);
 		}
 
