@@ -65,6 +65,14 @@ public class TGRecGamePlayButton : MonoBehaviour {
 		btnMe.onClick.RemoveAllListeners ();
 	}
 
+	// A button that hid or disabled itself has already run OnDisable but stays subscribed, so the
+	// subscription ends here when the scene unloads it.
+	void OnDestroy () {
+		if (TGTools.Social != null){
+			TGTools.Social.onUpdatedSocialInformation -= onUpdatedSocialInformation;
+		}
+	}
+
 	void StartRecording(){
 		TGTools.RecordGameplay.ShowRecGamePlay(cameraPosition);
 	}

@@ -110,6 +110,10 @@ public class SocialTests
 		Assert.False(TGTools.RecordGameplay.IsRecording());
 		Assert.False(Game.Shown("RecGamePlayCanvas"));
 		Assert.True(Game.Shown("BannerCanvas"));
+		Game.Click("TestReloadScene");
+		Engine.Run(5);
+		Assert.True(TGTools.Social.userIsLoggedIn);
+		Assert.Equal(0, Engine.errorCount);
 
 		GameObject other = new GameObject("DisabledRecordButton");
 		other.SetActive(false);

@@ -239,7 +239,7 @@ namespace UnityEngine
 				}
 				catch (TargetInvocationException e)
 				{
-					throw e.InnerException;
+					System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
 				}
 			});
 		}
