@@ -29,8 +29,6 @@ namespace Heyzap
 
 	public static class HeyzapAds
 	{
-		public const int FLAG_NO_OPTIONS = 0;
-
 		public static void Start(string publisherID, int options) { Console.WriteLine("Heyzap: started"); }
 
 		public static void ShowDebugLogs() { }

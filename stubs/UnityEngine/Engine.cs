@@ -361,7 +361,7 @@ namespace UnityEngine
 		{
 			foreach (GameObject go in objects.Where(o => o.transform.parent == null && !o.dontDestroyOnLoad).ToList())
 				DestroyNow(go);
-			activeScene = new Scene { name = scenes[index].Key, buildIndex = index };
+			activeScene = new Scene { name = scenes[index].Key };
 			Build(() => { scenes[index].Value(); return null; });
 			Debug.Log("Scene loaded: " + activeScene.name);
 			if (SceneManager.sceneLoaded != null)
@@ -438,7 +438,6 @@ namespace UnityEngine.SceneManagement
 	public struct Scene
 	{
 		public string name { get; internal set; }
-		public int buildIndex { get; internal set; }
 	}
 
 	public enum LoadSceneMode { Single, Additive }
@@ -449,8 +448,6 @@ namespace UnityEngine.SceneManagement
 
 		/// <summary>One scene is loaded at a time.</summary>
 		public static int sceneCount { get { return 1; } }
-
-		public static Scene GetActiveScene() { return Engine.activeScene; }
 
 		/// <summary>The scene changes at the end of the frame.</summary>
 		public static void LoadScene(string sceneName)

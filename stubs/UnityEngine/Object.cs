@@ -240,7 +240,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal Transform parent;
 		internal readonly List<Transform> children = new List<Transform>();
@@ -266,15 +266,11 @@ namespace UnityEngine
 			Engine.Refresh(gameObject);
 		}
 
-		public void SetParent(Transform newParent) { SetParent(newParent, true); }
-
 		public void RotateAround(Vector3 point, Vector3 axis, float angle)
 		{
 			Vector3 e = eulerAngles;
 			eulerAngles = new Vector3((e.x + axis.x * angle) % 360, (e.y + axis.y * angle) % 360, (e.z + axis.z * angle) % 360);
 		}
-
-		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 	}
 
 	public class RectTransform : Transform

@@ -80,8 +80,6 @@ namespace UnityEngine
 			pixels[i + 2] = (byte)Math.Round(color.b * 255);
 			pixels[i + 3] = (byte)Math.Round(color.a * 255);
 		}
-
-		public void Apply() { }
 	}
 
 	public class Sprite : Object
