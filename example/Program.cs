@@ -53,8 +53,9 @@ public static class Program
 	/// <summary>Clicks the active button on the object NAME.</summary>
 	public static bool Click(string name)
 	{
-		Button button = Find(name);
-		if (button == null || !button.interactable)
+		GameObject node = Node(name);
+		Button button = node == null ? null : node.GetComponent<Button>();
+		if (button == null || !button.enabled || !button.interactable)
 		{
 			Console.WriteLine("No active button named " + name);
 			return false;
@@ -63,23 +64,16 @@ public static class Program
 		return true;
 	}
 
-	public static Button Find(string name)
+	/// <summary>The first active object named NAME, among all or below one.</summary>
+	public static GameObject Node(string name, Transform under = null)
 	{
-		return Engine.RootObjects().Select(root => Find(root.transform, name)).FirstOrDefault(b => b != null);
-	}
-
-	static Button Find(Transform node, string name)
-	{
-		if (!node.gameObject.activeSelf)
-			return null;
-		Button button = node.GetComponent<Button>();
-		if (node.name == name && button != null && button.enabled)
-			return button;
-		for (int i = 0; i < node.childCount; i++)
+		foreach (Transform node in under == null ? Engine.RootObjects().Select(root => root.transform) : Enumerable.Range(0, under.childCount).Select(under.GetChild))
 		{
-			button = Find(node.GetChild(i), name);
-			if (button != null)
-				return button;
+			if (!node.gameObject.activeSelf)
+				continue;
+			GameObject found = node.name == name ? node.gameObject : Node(name, node);
+			if (found != null)
+				return found;
 		}
 		return null;
 	}

@@ -64,25 +64,10 @@ static class Game
 	public static GameObject Node(string path)
 	{
 		string[] names = path.Split('/');
-		GameObject found = Engine.RootObjects().Select(root => Find(root.transform, names[0])).FirstOrDefault(node => node != null);
+		GameObject found = Program.Node(names[0]);
 		foreach (string name in names.Skip(1))
-			found = found == null ? null : Find(found.transform, name);
+			found = found == null ? null : Program.Node(name, found.transform);
 		return found;
-	}
-
-	static GameObject Find(Transform node, string name)
-	{
-		if (!node.gameObject.activeSelf)
-			return null;
-		if (node.name == name)
-			return node.gameObject;
-		for (int i = 0; i < node.childCount; i++)
-		{
-			GameObject found = Find(node.GetChild(i), name);
-			if (found != null)
-				return found;
-		}
-		return null;
 	}
 
 	public static bool Shown(string name) { return Node(name) != null; }

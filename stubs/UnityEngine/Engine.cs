@@ -125,11 +125,10 @@ namespace UnityEngine
 			}
 			for (List<MonoBehaviour> fresh; (fresh = Live().Where(mb => !mb.started).ToList()).Count > 0; )
 			{
-				foreach (MonoBehaviour mb in fresh)
+				foreach (MonoBehaviour mb in fresh.Where(mb => mb.onEnabled))
 				{
 					mb.started = true;
-					if (mb.onEnabled)
-						Send(mb, "Start");
+					Send(mb, "Start");
 				}
 			}
 			foreach (MonoBehaviour mb in Live().Where(mb => mb.started).ToList())
