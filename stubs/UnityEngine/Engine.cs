@@ -144,10 +144,7 @@ namespace UnityEngine
 					inv.due += inv.repeat;
 				else
 					invokes.Remove(inv);
-				if (inv.owner)
-					Send(inv.owner, inv.method, true);
-				else
-					invokes.Remove(inv);
+				Send(inv.owner, inv.method, true);
 			}
 			Resume(false);
 			Resume(true);
