@@ -48,22 +48,27 @@ namespace UnityEngine
 			}
 			width = image.Width;
 			height = image.Height;
-			pixels = new byte[width * height * 4];
-			for (int row = 0; row < height; row++)
-				Array.Copy(image.Data, row * width * 4, pixels, (height - 1 - row) * width * 4, width * 4);
+			pixels = FlipRows(image.Data);
 			return true;
 		}
 
 		public byte[] EncodeToJPG(int quality)
 		{
-			byte[] topDown = new byte[pixels.Length];
-			for (int row = 0; row < height; row++)
-				Array.Copy(pixels, row * width * 4, topDown, (height - 1 - row) * width * 4, width * 4);
+			byte[] topDown = FlipRows(pixels);
 			using (MemoryStream stream = new MemoryStream())
 			{
 				new ImageWriter().WriteJpg(topDown, width, height, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, stream, quality);
 				return stream.ToArray();
 			}
+		}
+
+		/// <summary>The image with its rows in the other order: files are top row first.</summary>
+		byte[] FlipRows(byte[] rows)
+		{
+			byte[] flipped = new byte[width * height * 4];
+			for (int row = 0; row < height; row++)
+				Array.Copy(rows, row * width * 4, flipped, (height - 1 - row) * width * 4, width * 4);
+			return flipped;
 		}
 
 		public Color GetPixel(int x, int y)
