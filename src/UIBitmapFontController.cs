@@ -69,8 +69,8 @@ public class UIBitmapFontController : MonoBehaviour {
 		Vector2 pivot = fonts[fontIndex].dict[character].pivot;
 		// Sprite.pivot is in pixels but RectTransform.pivot runs from 0 to 1. For example, pivot
 		// (8,4) on a 16x8 rect becomes (0.5,0.5).
-		pivot.x /= image.sprite.textureRect.size.x;
-		pivot.y /= image.sprite.textureRect.size.y;
+		pivot.x /= image.sprite.rect.size.x;
+		pivot.y /= image.sprite.rect.size.y;
 		rectTransform.pivot = pivot;
 
 		image.SetNativeSize();
