@@ -142,7 +142,11 @@ public class UIBitmapFont : MonoBehaviour {
 					line.GetChild(charIndex).gameObject.SetActive(false);
 					line.GetChild(charIndex).SetParent(fontController.transform, false);
 				}
-				Destroy(line.gameObject);
+				if (Application.isPlaying) {
+					Destroy(line.gameObject);
+				} else {
+					DestroyImmediate(line.gameObject);
+				}
 			}
 
 			// The outer trim drops leading and trailing blank lines, and the per-line trim removes

@@ -154,6 +154,8 @@ namespace UnityEngine
 		public static string persistentDataPath { get; set; } = ".";
 		public static string productName { get; set; } = string.Empty;
 		public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
+		/// <summary>The host only plays; there is no edit mode.</summary>
+		public static bool isPlaying { get { return true; } }
 		public static int targetFrameRate { get; set; } = -1;
 		public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.BelowNormal;
 
