@@ -8,9 +8,9 @@ public class TGButtonCloseInvoke : MonoBehaviour
 	// faz o update do jogo de acordo com o frame rate
 	void Update()
 	{
-		// GetKey is true on every frame while the key is held, so the click fires repeatedly. The
+		// GetKeyDown is true only on the frame the key goes down, so a held key clicks once. The
 		// Android back button maps to Escape.
-		if (Input.GetKey(KeyCode.Escape))
+		if (Input.GetKeyDown(KeyCode.Escape))
 		{
 			GetComponent<Button>().onClick.Invoke();
 		}

@@ -111,5 +111,11 @@ public class UiTests
 		Engine.Frame();
 		Assert.False(Game.Shown("RemoveAdsCanvas"));
 		Assert.Equal(1, Time.timeScale);
+
+		Engine.Hold(KeyCode.Escape);
+		Game.Click("TestShowInterstitial");
+		Engine.Run(1.2f);
+		Engine.Release(KeyCode.Escape);
+		Assert.True(Game.Shown("RemoveAdsCanvas"));
 	}
 }

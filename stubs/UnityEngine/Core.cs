@@ -208,8 +208,8 @@ namespace UnityEngine
 
 	public static class Input
 	{
-		/// <summary>The host presses a key for one frame, so it is down and held in that frame.</summary>
-		public static bool GetKey(KeyCode key) { return Engine.keys.Contains(key); }
+		/// <summary>A key is down in the frame it is pressed, and held until the host releases it.</summary>
+		public static bool GetKey(KeyCode key) { return Engine.keys.Contains(key) || Engine.held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return Engine.keys.Contains(key); }
 	}
 

@@ -32,6 +32,7 @@ namespace UnityEngine
 		static List<KeyValuePair<string, Action>> scenes = new List<KeyValuePair<string, Action>>();
 		internal static Dictionary<string, Object> resources = new Dictionary<string, Object>();
 		internal static HashSet<KeyCode> keys = new HashSet<KeyCode>();
+		internal static HashSet<KeyCode> held = new HashSet<KeyCode>();
 		internal static AsyncOperation loading;
 		static int pendingScene = -1;
 		internal static Scene activeScene;
@@ -51,7 +52,7 @@ namespace UnityEngine
 					c.destroyed = true;
 			}
 			components.Clear(); objects.Clear(); coroutines.Clear(); invokes.Clear(); destroyQueue.Clear();
-			scheduled.Clear(); builds.Clear(); scenes.Clear(); resources.Clear(); keys.Clear();
+			scheduled.Clear(); builds.Clear(); scenes.Clear(); resources.Clear(); keys.Clear(); held.Clear();
 			loading = null; pendingScene = -1; activeScene = default(Scene); frame = 0; errorCount = 0;
 			Time.Reset();
 			SceneManager.sceneLoaded = null;
@@ -89,6 +90,11 @@ namespace UnityEngine
 
 		/// <summary>The key is held down during the next frame.</summary>
 		public static void Press(KeyCode key) { keys.Add(key); }
+
+		/// <summary>The key goes down in the next frame and stays held until Release.</summary>
+		public static void Hold(KeyCode key) { keys.Add(key); held.Add(key); }
+
+		public static void Release(KeyCode key) { held.Remove(key); }
 
 		public static void Run(float seconds)
 		{
