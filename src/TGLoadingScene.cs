@@ -254,9 +254,10 @@ public class TGLoadingScene : MonoBehaviour
 
 		// save current's value
 		float shadowDistance = QualitySettings.shadowDistance;
-		// Values are read and compared with themselves, so the branches below never run.
 		int masterTextureLimit = QualitySettings.masterTextureLimit;
 		bool anisotropicFiltering = QualitySettings.anisotropicFiltering == AnisotropicFiltering.ForceEnable;
+
+		QualitySettings.SetQualityLevel(overallQuality, true);
 
 		// reload current's value
 		if (QualitySettings.shadowDistance != shadowDistance)
@@ -293,14 +294,12 @@ public class TGLoadingScene : MonoBehaviour
 		    Application.platform == RuntimePlatform.Android ||
 		    Application.platform == RuntimePlatform.WSAPlayerX64 ||
 		    Application.platform == RuntimePlatform.WSAPlayerX86 ||
-		    Application.platform == RuntimePlatform.WSAPlayerX86)
+		    Application.platform == RuntimePlatform.WSAPlayerARM)
 		{
-			// Antialiasing is forced off on the listed platforms, before the level applies. It is
-			// applied with expensive changes on.
+			// Antialiasing is forced off on the listed platforms after the level, applied with
+			// expensive changes on, has set its own.
 			QualitySettings.antiAliasing = 0;
 		}
-
-		QualitySettings.SetQualityLevel(overallQuality, true);
 	}
 	#endregion
 

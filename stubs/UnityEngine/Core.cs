@@ -142,7 +142,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum RuntimePlatform { IPhonePlayer, Android, LinuxPlayer, WSAPlayerX86, WSAPlayerX64 }
+	public enum RuntimePlatform { IPhonePlayer, Android, LinuxPlayer, WSAPlayerX86, WSAPlayerX64, WSAPlayerARM }
 
 	public enum ThreadPriority { Low, BelowNormal, Normal, High }
 
