@@ -45,6 +45,7 @@ public class TGAds : MonoBehaviour
 	private float dt = 0f;
 	
 	private float oldBannerHeight = -1;
+	private Coroutine bannerSizeCheck;
 
 	void Start()
 	{
@@ -301,8 +302,9 @@ public class TGAds : MonoBehaviour
 				UpdateBannerCanvas();
 
 				// Restarts the size poll; the loaded banner may not report its final height yet.
-				StopCoroutine(CheckBannerSize());
-				StartCoroutine(CheckBannerSize());
+				if(bannerSizeCheck != null)
+					StopCoroutine(bannerSizeCheck);
+				bannerSizeCheck = StartCoroutine(CheckBannerSize());
 			}
 
 			if ( adState == "error" )

@@ -213,7 +213,7 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
-			Coroutine co = new Coroutine { owner = this, root = routine };
+			Coroutine co = new Coroutine { owner = this };
 			co.stack.Push(routine);
 			Engine.Step(co);
 			if (!co.done)
@@ -221,11 +221,7 @@ namespace UnityEngine
 			return co;
 		}
 
-		public void StopCoroutine(IEnumerator routine)
-		{
-			foreach (Coroutine co in Engine.coroutines.Where(co => co.owner == this && co.root == routine).ToList())
-				co.done = true;
-		}
+		public void StopCoroutine(Coroutine routine) { routine.done = true; }
 
 		public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, -1); }
 
