@@ -411,8 +411,7 @@ public class TGAds : MonoBehaviour
 			{
 				bannerImageButton.enabled = false;
 			}
-			
-			if(backFillBannerURL != null)
+			else
 				Application.OpenURL(backFillBannerURL);
 		}
 		
