@@ -32,6 +32,7 @@ public class TGToolsTest : MonoBehaviour {
 		if (TGTools.Ads != null && TGTools.Billing != null) {
 			TGTools.Ads.onRewardedCompleted -= RewardedCompleted;
 		}
+		TGMenuItemButton.onMenuItemSelected -= MenuItemSelected;
 	}
 
 	// Test gameplay recording
