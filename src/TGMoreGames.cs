@@ -14,6 +14,8 @@ public class TGMoreGames : MonoBehaviour
 	private static bool moreGamesShowing = false;
 	
 	public Image[] images;
+	// The sprites made from downloaded files, destroyed with their textures when replaced.
+	private Sprite[] loadedSprites;
 	
 	private string dataPath;
 	
@@ -34,6 +36,7 @@ public class TGMoreGames : MonoBehaviour
         platformURL = TGBuildConfig.BUILD_PLATFORM.ToString().ToLower() + "/";
 
         moreGamesShowing = true;
+		loadedSprites = new Sprite[imagesURL.Length];
 		
 		UpdateImages();
 
@@ -76,6 +79,12 @@ public class TGMoreGames : MonoBehaviour
 						Texture2D tex	= new Texture2D(images[i].sprite.texture.width, images[i].sprite.texture.height, TextureFormat.RGB24, true);
 						tex.LoadImage(imgData);
 						images[i].sprite = Sprite.Create(tex, new Rect(0f, 0f, tex.width, tex.height), new Vector2(0.5f, 1f));			
+						if (loadedSprites[i] != null)
+						{
+							Destroy(loadedSprites[i].texture);
+							Destroy(loadedSprites[i]);
+						}
+						loadedSprites[i] = images[i].sprite;
 					}
 				}
 			}

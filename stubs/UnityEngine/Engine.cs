@@ -318,7 +318,10 @@ namespace UnityEngine
 			GameObject go = obj as GameObject;
 			if (go == null)
 			{
-				Kill((Component)obj);
+				if (obj is Component component)
+					Kill(component);
+				else
+					obj.destroyed = true;
 				return;
 			}
 			foreach (Transform child in go.transform.children.ToList())
