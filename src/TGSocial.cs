@@ -233,7 +233,7 @@ public class TGSocial : MonoBehaviour {
 
 		// notify about the new UI State
 		if (onUpdatedSocialInformation != null) {
-			if (_userAvatar == null) userAvatar  =googleDefaultAvatar;
+			if (_userAvatar == null) _userAvatar  =googleDefaultAvatar;
 
 			onUpdatedSocialInformation (_userAvatar, _userName);
 		}
