@@ -24,7 +24,7 @@ public class TGSocialButton : MonoBehaviour {
 	
 	void TGSocial_OnUpdatedSocialInformation (Texture2D uavatar, string uname){
 		if (uavatar != null) userAvatar.texture = uavatar;
-		if (userName.text != null && userName.text.Trim().Length > 0) userName.text = uname;
+		if (uname != null && uname.Trim().Length > 0) userName.text = uname;
 		if (TGTools.Social.GetUserHighScore().score_formatted != null) {
 			// Rank stays int.MaxValue until a leaderboard rank has been stored, so no score is
 			// shown before then.
