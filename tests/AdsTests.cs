@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Banner, house banner, interstitial, rewarded video, ad-free period, test suite (jobs 5-9).</summary>
+/// <summary>Banner, house banner, interstitial, rewarded video, ad-free period, test suite.</summary>
 public class AdsTests
 {
 	static float SafeAreaTop { get { return ((RectTransform)Game.Node("SafeArea").transform).offsetMax.y; } }

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The more-games screen and its server (job 16).</summary>
+/// <summary>The more-games screen and its server.</summary>
 public class MoreGamesTests
 {
 	[Fact]

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Start-up, the permission gate, the loading scene and automatic quality (jobs 1-4).</summary>
+/// <summary>Start-up, the permission gate, the loading scene and automatic quality.</summary>
 public class SceneTests
 {
 	[Fact]

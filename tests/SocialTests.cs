@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Rate app and feedback, local notifications, social sign-in and leaderboard, record button (jobs 17-20).</summary>
+/// <summary>Rate app and feedback, local notifications, social sign-in and leaderboard, record button.</summary>
 public class SocialTests
 {
 	[Fact]

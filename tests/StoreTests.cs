@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Catalogue and prices, purchase, restore, currency, in-app menu, buy button (jobs 10-15).</summary>
+/// <summary>Catalogue and prices, purchase, restore, currency, in-app menu, buy button.</summary>
 public class StoreTests
 {
 	const TGInAppsCurrencyName Fuel = TGInAppsCurrencyName.FUEL;

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Pause and mute, the bitmap font, close by Escape (jobs 21-23).</summary>
+/// <summary>Pause and mute, the bitmap font, close by Escape.</summary>
 public class UiTests
 {
 	[Fact]
