@@ -44,7 +44,7 @@ public class TGLocalNotification : MonoBehaviour
 			javaClass.CallStatic("SetNotification",
 								 id,
 								 unityClass,
-								 (long)seconds * 1000,
+								 seconds * 1000,
 								 Application.productName,
 								 message,
 								 message,
