@@ -465,9 +465,6 @@ public class TGAds : MonoBehaviour
 
 	void UpdateBannerCanvas()
 	{
-
-		bool showBackFill = true;
-
 		if(bannersIsHidden)
 		{
 			backFillThetis.SetActive(false);
@@ -478,8 +475,8 @@ public class TGAds : MonoBehaviour
 		{
 			
 			// House art shows only without a network banner; the close button shows with either.
-			backFillThetis.SetActive(!networkBanner && backFillBanner == showBackFill);
-			closeAdsButton.SetActive(networkBanner || backFillBanner == showBackFill);
+			backFillThetis.SetActive(!networkBanner && backFillBanner);
+			closeAdsButton.SetActive(networkBanner || backFillBanner);
 			
 			bannerCanvas.gameObject.SetActive(backFillThetis.activeSelf || closeAdsButton.activeSelf);
 		}
