@@ -169,8 +169,8 @@ public class TGMenuItemButton : MonoBehaviour
 		this._selected = selectedcheck;
 		if (selectedcheck)
 		{
-			TGMenuItemButton[] allohters = FindObjectsOfType<TGMenuItemButton>();
-			foreach (TGMenuItemButton menu in allohters)
+			TGMenuItemButton[] allOthers = FindObjectsOfType<TGMenuItemButton>();
+			foreach (TGMenuItemButton menu in allOthers)
 			{
 				// Comparison is by name, so two items sharing a name are never deselected by each
 				// other.
