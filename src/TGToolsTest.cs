@@ -100,7 +100,7 @@ public class TGToolsTest : MonoBehaviour {
 		// test inapps
 		foreach (TGInAppPurchase iap in TGInApps.INAPPS) {
 			// One button per entry in TGInApps.INAPPS, named by its bundle.
-			GameObject go = (GameObject)Instantiate (menuItemButtonPrefab);	
+			GameObject go = Instantiate (menuItemButtonPrefab);	
 			go.name = iap.bundle;
 			go.GetComponent<TGMenuItemButton> ().menuBuyButton = buybutton;	
 			// Passing false keeps the prefab's layout values under the scroll content.
