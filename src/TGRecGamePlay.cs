@@ -46,9 +46,7 @@ public class TGRecGamePlay : MonoBehaviour
 
 	public bool RecordingAvailable()
 	{
-		bool isAvailable = false;
-
-		return isAvailable;
+		return false;
 	}
 
 	private void StartRecording()
@@ -57,9 +55,7 @@ public class TGRecGamePlay : MonoBehaviour
 
 	public bool IsRecording()
 	{
-		bool recording = false;
-
-		return recording;
+		return false;
 	}
 
 	public void StopRecording()
