@@ -219,7 +219,7 @@ public class TGLoadingScene : MonoBehaviour
 		// Uses area, so portrait and landscape give the same result.
 		if (p >= 1440 * 1440)			// FULLHD+ -- girar a tela e passar a largura pela altura que os valores não mudam.
 		{
-			overallQuality = overallQuality;
+			// nothing is subtracted at this size
 		}
 		else
 		{
