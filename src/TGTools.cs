@@ -9,7 +9,7 @@ public class TGTools : MonoBehaviour
 	/// Time scale saved by PauseGame so unpausing restores it; starts at 1.
 	/// </summary>
 	static float oldTimeScale = 1;
-	#region PUBLICTYpE
+	#region PUBLICTYPE
 	public TGAds _Ads;
 	public TGBilling _Billing;
 	public TGLocalNotification _LocalNotification;
